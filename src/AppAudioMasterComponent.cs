@@ -36,6 +36,8 @@ public class AppAudioMasterComponent : MonoBehaviour {
 	private float	seVolume		= 1f;
 	private int currentAmb			= -1;
 	private int currentBgm			= -1;
+	private float	appliedSeVolume		= -1f;
+	private float	appliedBgmVolume	= -1f;
 	
 	private int	addSeNumMax			= seNumMax;
 	
@@ -101,13 +103,30 @@ public class AppAudioMasterComponent : MonoBehaviour {
 	void Start() {
 	}
 	
+	//音量はコンフィグ・ジングル中の変化があった時だけ反映する(フェードやSetVolBgmを毎フレーム上書きしない)
 	public void Update(){
-		setVolume( as_jngs,	seVolume);
-		setVolume( as_ses,	seVolume);
-		setVolume( add_ses,	seVolume);
+		if( appliedSeVolume != seVolume) {
+			setVolume( as_jngs,	seVolume);
+			setVolume( as_ses,	seVolume);
+			setVolume( add_ses,	seVolume);
+			appliedSeVolume	= seVolume;
+		}
 		
-		setVolume( as_bgms,	bgmVolume * bgmVolRate);
-		setVolume( as_ambs,	bgmVolume);
+		if( appliedBgmVolume != bgmVolume * bgmVolRate) {
+			setVolume( as_bgms,	bgmVolume * bgmVolRate);
+			setVolume( as_ambs,	bgmVolume);
+			appliedBgmVolume	= bgmVolume * bgmVolRate;
+		}
+		
+		//再生し終わったjumpのSEをストックに戻す
+		for( int i = aciJump.playingList.Count - 1; i >= 0; i--) {
+			SEInfo	seInfo	= aciJump.playingList[i];
+			seInfo.curTime	-= Time.deltaTime;
+			if( seInfo.curTime <= 0) {
+				aciJump.playingList.RemoveAt( i);
+				aciJump.stockList.Add( seInfo.index, seInfo);
+			}
+		}
 	}
 
 	public void LoadAddSe( int addSeNameNumber, AudioClip clip) {
@@ -120,6 +139,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 		add_ses_go[addSeNameNumber].AddComponent<AudioSource>();
 		AudioSource source			= add_ses_go[addSeNameNumber].GetComponent<AudioSource>();
 		source.playOnAwake			= false;
+		source.volume				= seVolume;
 		source.clip					= clip;
 		add_ses[addSeNameNumber]	= source;
 		
@@ -166,6 +186,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 		if( i < 0) { return; }
 		if( i >= as_jngs.Count) { return; }
 		
+		as_jngs[i].volume	= seVolume;
 		as_jngs[i].Play();
 		
 		StartDownBgmVolWhileJng( i);
@@ -175,6 +196,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 		if( i < 0) { return; }
 		if( i >= as_jngs.Count) { return; }
 		
+		as_jngs[i].volume	= seVolume;
 		as_jngs[i].Play();
 	}
 	
@@ -231,6 +253,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 		
 		StopBgmAll();
 		
+		as_bgms[i].volume	= bgmVolume * bgmVolRate;
 		as_bgms[i].Play();
 	
 		currentBgm = i;
@@ -346,6 +369,9 @@ public class AppAudioMasterComponent : MonoBehaviour {
 	}
 	
 	public void StopSeAll() {
+		for( int i = 0; i < as_ses.Count; i++) {
+			as_ses[i].Stop();
+		}
 	}
 	
 	public void StopAmbAll() {

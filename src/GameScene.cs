@@ -24,6 +24,7 @@ public class GameScene : MonoBehaviour {
 		
 	public void Initialize( SystemScene sysScene, Script_SpriteStudio_Root ssae)
 	{
+		SysScene	= sysScene;
 		if( komaMover == null) {
 			NextCursor	= GameObject.Find( "nextCursor").GetComponent<Script_SpriteStudio_Root>();
 			PrevCursor	= GameObject.Find( "prevCursor").GetComponent<Script_SpriteStudio_Root>();
@@ -152,8 +153,8 @@ public class GameScene : MonoBehaviour {
 		if( waitingAnime) { return; }
 		
 		komaCurrent++;
-		if( komaMax < komaCurrent) {
-			komaCurrent	= komaMax;
+		if( komaMax <= komaCurrent) {
+			komaCurrent	= komaMax - 1;
 			
 			return;
 		}

@@ -103,7 +103,6 @@ public class StgSelectScene : MonoBehaviour {
 				if(isLeft == true){	//////////// 非表示はstage_lock_, +4コマボタンなので左側切り替えでやる
 					this.yonkomaButtonIdList.Add(id);
 				}
-				this.setYonkomaIcon(ssae);
 			}
 			id = ssae.IDGetParts("bt_4koma_" + stageNum + "_off");
 			if (id >= 0)
@@ -149,6 +148,7 @@ public class StgSelectScene : MonoBehaviour {
 		}
 		this.stageNumPerPage = realStageNumPerPage;
 		this.SysScene.StageNumPerPage = this.stageNumPerPage;
+		this.setYonkomaIcon(ssae);
 
 		int totalStageNum = this.SysScene.GetStageNum();
 
@@ -256,13 +256,9 @@ public class StgSelectScene : MonoBehaviour {
 			// YonkomaViewerResourceSettingsListプロパティのデータが存在するか調べる
 			string stageName = this.GetStageNameFromStageNumInPage(i);
 
-			if (this.SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName) == null)
-			{
-				continue;
-			}
-
-			//////////// 画像があるかどうか
-			if (!this.SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName).IsYonkomaExist)
+			//////////// データが無い(空きスロット)か、画像があるかどうか
+			if (this.SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName) == null ||
+				!this.SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName).IsYonkomaExist)
 			{
 				//////////// ボタン非表示
 				this.stageSelectRight.HideSetForce(this.yonkomaButtonIdList[i], true);

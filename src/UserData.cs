@@ -55,6 +55,7 @@ public class UserData : AppSerializable
     public enum StageState
     {
         None,
+        NotFound = None, // 存在しないステージ
         Lock,   // 鍵マーク表示
         Unlock, // プレイ可能サムネ
         Clear,  // クリア済みサムネ

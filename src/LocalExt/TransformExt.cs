@@ -2,7 +2,6 @@ using System;
 using LocalExt;
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 namespace LocalExt {
 	public static class TransformExt

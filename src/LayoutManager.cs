@@ -1,0 +1,9 @@
+public class LayoutManager {
+	public enum LayoutVertical {
+		None,
+	}
+
+	public enum LayoutHorizonal {
+		None,
+	}
+}
