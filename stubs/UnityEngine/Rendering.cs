@@ -69,28 +69,34 @@ namespace UnityEngine {
 	public class Renderer : Component {
 		public bool enabled = true;
 		Material[] ownMaterials = new Material[0];
+		bool instanced;
 
 		/// <summary>
-		/// The renderer's own material instances, in a new array each read.
+		/// The renderer's own material instances, copied from the assigned ones at the first read,
+		/// in a new array each read.
 		/// </summary>
 		public Material[] materials {
-			get { return (Material[])ownMaterials.Clone(); }
-			set { ownMaterials = (Material[])value.Clone(); }
+			get {
+				if (!instanced) {
+					ownMaterials = ownMaterials.Select(m => m == null ? null : new Material { name = m.name, mainTexture = m.mainTexture }).ToArray();
+					instanced = true;
+				}
+				return (Material[])ownMaterials.Clone();
+			}
+			set {
+				ownMaterials = (Material[])value.Clone();
+				instanced = false;
+			}
 		}
 
 		public Material material {
-			get { return ownMaterials.Length == 0 ? null : ownMaterials[0]; }
-			set {
-				if (ownMaterials.Length == 0) {
-					ownMaterials = new Material[1];
-				}
-				ownMaterials[0] = value;
-			}
+			get { return ownMaterials.Length == 0 ? null : materials[0]; }
+			set { materials = ownMaterials.Length == 0 ? new[] { value } : new[] { value }.Concat(ownMaterials.Skip(1)).ToArray(); }
 		}
 
 		internal override Component clone() {
 			Renderer r = (Renderer)base.clone();
-			r.ownMaterials = (Material[])ownMaterials.Clone();
+			r.instanced = false;
 			return r;
 		}
 	}
