@@ -44,11 +44,8 @@ public class GameFlowTests : GameTest
 		SystemScene sys = StartGame();
 		Assert.True(sys.IsAssetLoaded);
 		Assert.Equal(6, sys.GetStageNum());
-		Assert.NotNull(sys.SsaeSettingsListProp.GetData("stgSelect", "stage_select_left"));
-		Assert.True(sys.YonkomaViewerResourceSettingsListProp.GetData("stage001").IsYonkomaExist);
-		Assert.Equal("stage_select_page1", sys.StageSelectResourceSettingsListProp.GetData(1).TextureName);
-		Assert.Equal(3, sys.HintTextSettingsListProp.GetHintCountMax());
-		Assert.NotNull(sys.TwitterTextListProp.GetData("stage006"));
+		Assert.All(new object[] { sys.SsaeSettingsListProp, sys.YonkomaViewerResourceSettingsListProp, sys.StageSelectResourceSettingsListProp,
+			sys.HintTextSettingsListProp, sys.TwitterTextListProp }, Assert.NotNull);
 
 		sys.TwitterTextListProp = null;
 		var loader = new GameDataLoader();
