@@ -13,7 +13,7 @@ public static class Library_SpriteStudio {
 			/// Instantiates the prefab under the parent and returns the instance.
 			/// </summary>
 			public static GameObject PrefabInstantiateChild(GameObject gameObjectParent, GameObject prefab, GameObject gameObjectOld, bool flagInstanceUnderControlRenew) {
-				GameObject instance = Object.Instantiate(prefab);
+				GameObject instance = (GameObject)Object.Instantiate(prefab);
 				instance.transform.parent = gameObjectParent.transform;
 				instance.transform.localPosition = prefab.transform.localPosition;
 				return instance;
@@ -32,9 +32,7 @@ public class Script_SpriteStudio_Root : MonoBehaviour {
 	public const int AnimationFrames = 10;
 
 	public enum PlayStyle {
-		NO_CHANGE = -1,
-		NORMAL = 0,
-		PINGPONG = 1
+		NO_CHANGE = -1
 	}
 
 	public GameObject InstanceGameObjectControl;

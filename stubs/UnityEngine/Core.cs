@@ -29,10 +29,6 @@ namespace UnityEngine {
 			return clone;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object {
-			return (T)Instantiate((Object)original);
-		}
-
 		public static void Destroy(Object obj) {
 			if (obj == null || obj.destroyed) {
 				return;
@@ -65,7 +61,6 @@ namespace UnityEngine {
 	}
 
 	public enum SendMessageOptions {
-		RequireReceiver,
 		DontRequireReceiver
 	}
 
@@ -219,16 +214,11 @@ namespace UnityEngine {
 		/// Calls the named one-argument method on each MonoBehaviour of this object.
 		/// </summary>
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			bool received = false;
 			foreach (MonoBehaviour mb in gameObject.components.OfType<MonoBehaviour>().ToArray()) {
 				MethodInfo m = MonoBehaviour.findMethod(mb.GetType(), methodName, 1);
 				if (m != null) {
 					m.Invoke(mb, new object[] { value });
-					received = true;
 				}
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) {
-				Debug.Log("SendMessage " + methodName + " has no receiver");
 			}
 		}
 

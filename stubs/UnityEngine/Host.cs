@@ -27,16 +27,6 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// Runs frames until the condition holds, at most max of them; false when it never did.
-		/// </summary>
-		public static bool FramesUntil(System.Func<bool> condition, int max) {
-			for (int i = 0; i < max && !condition(); i++) {
-				Frame();
-			}
-			return condition();
-		}
-
-		/// <summary>
 		/// Destroys every object of the scene, for a new start.
 		/// </summary>
 		public static void Reset() {

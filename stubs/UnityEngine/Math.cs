@@ -18,10 +18,6 @@ namespace UnityEngine {
 		public static implicit operator Vector2(Vector3 v) {
 			return new Vector2(v.x, v.y);
 		}
-
-		public override string ToString() {
-			return "(" + x + ", " + y + ")";
-		}
 	}
 
 	public struct Vector3 {
@@ -45,10 +41,6 @@ namespace UnityEngine {
 
 		public static Vector3 operator -(Vector3 a, Vector3 b) {
 			return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		}
-
-		public override string ToString() {
-			return "(" + x + ", " + y + ", " + z + ")";
 		}
 	}
 
