@@ -280,6 +280,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 			yield return null;
 		}
 		as_bgms[bgmNo].volume = 0;
+		StopBGM( bgmNo);
 		yield break;
 	}
 	
@@ -289,6 +290,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 			yield return null;
 		}
 		as_jngs[jngNo].volume = 0;
+		as_jngs[jngNo].Stop();
 		yield break;
 	}
 	
@@ -460,9 +462,6 @@ public class AppAudioMasterComponent : MonoBehaviour {
 			bgmVolRate	= 0.5f;
 			yield return null;
 		}
-		
-		if( currentBgm	< 0					  ) { yield break; }
-		if( currentBgm	>= as_bgms.Count	) { yield break; }
 		
 		yield return new WaitForSeconds( 1.0f);
 		

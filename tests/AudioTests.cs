@@ -66,6 +66,40 @@ public class AudioTests : GameTest
 	}
 
 	[Fact]
+	public void FadedOutBgmStaysStoppedAndSilentThroughAJingle()
+	{
+		AppAudioMasterComponent m = Master();
+		m.PlayBGM(0);
+		m.FadeOutBGM(0);
+		Frames(25);
+		Assert.False(m.IsPlayingBGM(0));
+		m.PlayJNGStopBgm(0);
+		foreach (int frames in new[] { 5, 70 }) {
+			Frames(frames);
+			Assert.False(m.IsPlayingBGM(0));
+			Assert.Equal(0f, Src("AudioBGM00").volume);
+		}
+	}
+
+	[Fact]
+	public void PauseDuringJngStopBgmGivesBgmFullVolumeAfterIt()
+	{
+		AppAudioMasterComponent m = Master();
+		m.PlayBGM(0);
+		m.PlayJNGStopBgm(0);
+		Frames(3);
+		m.PauseBGM();
+		Frames(70);
+		m.CancelPauseBGM();
+		Frames(1);
+		Assert.True(m.IsPlayingBGM(0));
+		Assert.Equal(1f, Src("AudioBGM00").volume);
+		m.PlayBGM(1);
+		Frames(1);
+		Assert.Equal(1f, Src("AudioBGM01").volume);
+	}
+
+	[Fact]
 	public void PauseStopsAndCancelResumesBgmAndAmbience()
 	{
 		AppAudioMasterComponent m = Master();
@@ -139,13 +173,15 @@ public class AudioTests : GameTest
 	}
 
 	[Fact]
-	public void FadeOutJngReachesSilenceAndPlayJngRestoresVolume()
+	public void FadeOutJngStopsInSilenceAndPlayJngRestoresVolume()
 	{
 		AppAudioMasterComponent m = Master();
+		Src("AudioJNG00").clip = Clip(10);
 		m.PlayJNG(0);
 		m.FadeOutJNG(0);
 		Frames(103);
 		Assert.Equal(0f, Src("AudioJNG00").volume);
+		Assert.False(m.IsJngPlaying(0));
 		m.PlayJNG(0);
 		Frames(2);
 		Assert.True(m.IsJngPlaying(0));
