@@ -135,6 +135,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 		while( add_ses_go.Count <= addSeNameNumber) { add_ses_go.Add( null); }
 		while( add_ses.Count <= addSeNameNumber) { add_ses.Add( null); }
 		
+		if( add_ses_go[addSeNameNumber] != null) { Destroy( add_ses_go[addSeNameNumber]); }
 		add_ses_go[addSeNameNumber]	= new GameObject( name);
 		add_ses_go[addSeNameNumber].AddComponent<AudioSource>();
 		AudioSource source			= add_ses_go[addSeNameNumber].GetComponent<AudioSource>();
@@ -431,6 +432,9 @@ public class AppAudioMasterComponent : MonoBehaviour {
 	}
 	
 	public void SetVolBgm( UserData userData, int i, float vol) {
+		if( i < 0) { return; }
+		if( i >= as_bgms.Count) { return; }
+		
 		as_bgms[i].volume = vol;
 	}
 		

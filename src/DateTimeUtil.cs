@@ -35,6 +35,6 @@ public static class DateTimeUtil
 			return true;
 		}
 
-		return start.DayOfYear<now_t.DayOfYear;
+		return start.Year==now_t.Year && start.DayOfYear<now_t.DayOfYear;
 	}
 }

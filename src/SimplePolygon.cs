@@ -167,7 +167,7 @@ public class SimplePolygon : LocalMono {
 	void checkTexture() {
 		// The first non-null material with a mainTexture wins. If none is found, validTextureFlag
 		// is cleared.
-		var mats = this.GetComponent<MeshRenderer>().materials;
+		var mats = this.GetComponent<MeshRenderer>().sharedMaterials;
 
 		validTextureFlag = true;
 		texture = null;

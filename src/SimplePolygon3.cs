@@ -175,7 +175,7 @@ public class SimplePolygon3 : LocalMono {
 	/// Visible is later forced false.
 	/// </summary>
 	void checkTexture() {
-		var mats = this.GetComponent<MeshRenderer>().materials;
+		var mats = this.GetComponent<MeshRenderer>().sharedMaterials;
 
 		validTextureFlag = true;
 		texture = null;

@@ -186,7 +186,8 @@ public class StgSelectScene : MonoBehaviour {
 				ssae.HideSetForce(partsIndex, true);
 				continue;
 			}
-			if (SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName).IsYonkomaExist)
+			if (SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName) != null &&
+				SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName).IsYonkomaExist)
 			{
 				if (AppHelper.GetUserData().GetStageStateList()[this.stageNumPerPage * this.page + realStageNumInPage] == UserData.StageState.Lock ||
 					AppHelper.GetUserData().GetStageStateList()[this.stageNumPerPage * this.page + realStageNumInPage] == UserData.StageState.Unlock)
@@ -355,7 +356,8 @@ public class StgSelectScene : MonoBehaviour {
 		if (isYonkoma)
 		{
 			//////////// 画像があるかどうか
-			if (!this.SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName).IsYonkomaExist)
+			if (this.SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName) == null ||
+				!this.SysScene.YonkomaViewerResourceSettingsListProp.GetData(stageName).IsYonkomaExist)
 			{
 				return false;
 			}

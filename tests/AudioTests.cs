@@ -269,5 +269,8 @@ public class AudioTests : GameTest
 		Frames(2);
 		Assert.True(m.IsPlayingBGM(1));
 		Assert.Equal(0.3f, Src("AudioBGM01").volume);
+		m.StopBGM(1);
+		m.SetVolBgm(Ud(true), 0.5f);
+		Assert.Equal(0.3f, Src("AudioBGM01").volume);
 	}
 }

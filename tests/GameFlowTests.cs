@@ -253,6 +253,13 @@ public class GameFlowTests : GameTest
 		Assert.Equal("4viewer", sys.CurrentSceneName);
 		Assert.Equal("yonkoma_stage001", Ssae("yonkomaViewer").TextureTable[0].name);
 		Assert.DoesNotContain(Analytics.Events, e => e.Contains("start_stage"));
+
+		// A stage with no comic settings shows no comic button and opens no comic.
+		sys.YonkomaViewerResourceSettingsListProp.DataDict.Remove("stage001");
+		sys.ChangeScene("stgSelect");
+		Frames(2);
+		Assert.False(Shown("stage_select_left", "bt_4koma_1_on"));
+		Assert.False(StageSelect().ChangeSceneFromStageSelect(0, true));
 	}
 
 	[Fact]

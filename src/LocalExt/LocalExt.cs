@@ -399,7 +399,7 @@ namespace LocalExt
 				} else {
 					tmp.y = pos.Current;	// LocalXYFlag.Y & LocalXYFlag.Both
 				}
-				if (gm != null) {
+				if (gm != null && norun) {
 					gm.transform.localPosition = tmp;
 				}
 				if (!norun) {
@@ -435,7 +435,7 @@ namespace LocalExt
 				posY.Frame ();
 				tmp.x = posX.Current;
 				tmp.y = posY.Current;
-				if (gm != null) {
+				if (gm != null && norun) {
 					gm.transform.localPosition = tmp;
 				}
 				if (!norun) {

@@ -89,6 +89,13 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>
+		/// The assigned materials, instances once they are made, with no copy made.
+		/// </summary>
+		public Material[] sharedMaterials {
+			get { return (Material[])ownMaterials.Clone(); }
+		}
+
 		public Material material {
 			get { return ownMaterials.Length == 0 ? null : materials[0]; }
 			set { materials = ownMaterials.Length == 0 ? new[] { value } : new[] { value }.Concat(ownMaterials.Skip(1)).ToArray(); }
