@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace LocalExt
 {
-	public static class MonoBehavirotExt
+	public static class MonoBehaviourExt
 	{
 		public static T GetComponentFromChildren<T>(this MonoBehaviour mb, string name) where T : Component {
 			return mb.transform.GetComponentFromChildren<T> (name);
