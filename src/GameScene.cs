@@ -148,7 +148,6 @@ public class GameScene : MonoBehaviour {
 		return stageFailedSsae;
 	}
 	
-	//2016_08_003_005_1
 	public void StartKomaMoveNext() {
 		if( waitingAnime) { return; }
 		
@@ -172,7 +171,6 @@ public class GameScene : MonoBehaviour {
 			
 			waitingAnime	= false;
 			
-			//2016_08_003_008_1
 			if (AppHelper.GetIsStage (SysScene.CurrentSceneName) && AppHelper.GetStageNoFromStageName (SysScene.CurrentSceneName) == 0) {
 				SysScene.AnalyticsSetLogEventTutoKomaNext();
 			}
@@ -203,7 +201,6 @@ public class GameScene : MonoBehaviour {
 			
 			waitingAnime	= false;
 			
-			//2016_08_003_008_1
 			if (AppHelper.GetIsStage (SysScene.CurrentSceneName) && AppHelper.GetStageNoFromStageName (SysScene.CurrentSceneName) == 0) {
 				SysScene.AnalyticsSetLogEventTutoKomaPrev();
 			}
@@ -249,11 +246,9 @@ public class GameScene : MonoBehaviour {
 		
 		stageObject	= go;
 		
-		//2016_08_003_003_1
 		if( startKoma == 1) {
 			PrevCursor.gameObject.SetActive( false);
 			
-			//2016_08_003_005_1
 			if( komaNum >= 2) {
 				NextCursor.gameObject.SetActive( true);
 			} else {
