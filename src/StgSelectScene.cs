@@ -155,9 +155,9 @@ public class StgSelectScene : MonoBehaviour {
 		string stageName;
 		Texture2D thumbTexture;
 		// (int)切捨て
-		int hoge = totalStageNum % this.stageNumPerPage;
+		int remainderStageNum = totalStageNum % this.stageNumPerPage;
 		int plusPageVal = 0;
-		if (hoge > 0)
+		if (remainderStageNum > 0)
 		{
 			plusPageVal = 1;
 		}
