@@ -53,44 +53,40 @@ public class AppAudioMasterComponent : MonoBehaviour {
 		add_ses_go	= new List<GameObject>();
 		
 		for( int i = 0; i < ambNumMax; i++) {
-			int	indx	= i;
-			AudioSource obj1 = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioAMB{0:D2}", indx));
-			if( obj1 == null) {
+			AudioSource source = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioAMB{0:D2}", i));
+			if( source == null) {
 				break;
 			}
-			obj1.playOnAwake = false;
-			as_ambs.Add( obj1);
+			source.playOnAwake = false;
+			as_ambs.Add( source);
 		}
 		
 		for( int i = 0; i < jngNumMax; i++) {
-			int	indx	= i;
-			AudioSource obj1 = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioJNG{0:D2}", indx));
-			if( obj1 == null) {
+			AudioSource source = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioJNG{0:D2}", i));
+			if( source == null) {
 				break;
 			}
-			obj1.playOnAwake = false;
-			as_jngs.Add( obj1);
+			source.playOnAwake = false;
+			as_jngs.Add( source);
 		}
 		
 		for( int i = 0; i < seNumMax; i++) {
-			int	indx	= i;
-			AudioSource obj1 = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioSE{0:D2}", indx));
-			if( obj1 == null) {
+			AudioSource source = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioSE{0:D2}", i));
+			if( source == null) {
 				break;
 			}
-			obj1.playOnAwake = false;
-			as_ses.Add( obj1);
+			source.playOnAwake = false;
+			as_ses.Add( source);
 		}
 		
 		for( int i = 0; i < bgmNumMax; i++) {
-			int	indx	= i;
-			AudioSource obj1 = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioBGM{0:D2}", indx));
-			if( obj1 == null) {
+			AudioSource source = this.GetComponentFromChildren<AudioSource>( string.Format( "AudioBGM{0:D2}", i));
+			if( source == null) {
 				break;
 			}
-			obj1.loop = true;
-			obj1.playOnAwake = false;
-			as_bgms.Add( obj1);
+			source.loop = true;
+			source.playOnAwake = false;
+			as_bgms.Add( source);
 		}
 		
 		//AudioClipInfo Jumpに対する設定
@@ -305,8 +301,7 @@ public class AppAudioMasterComponent : MonoBehaviour {
 	}
 	
 	public void RestoreBGM() {
-		int	tmp	= bgmStc.Pop();
-		PlayBGM( tmp);
+		PlayBGM( bgmStc.Pop());
 	}
 	
 	public bool IsPlayingBGM( int i) {
