@@ -174,12 +174,11 @@ public class UserData : AppSerializable
             stageStateList[stageNo + 1] = StageState.Unlock;
         }
 
-        var stageNoNext = AppHelper.GetStageNoFromStageName(stageName);
         // Analytics is only told when the cleared count grows, so replaying an earlier stage sends
         // nothing.
-        if (stageNoNext + 1 > ClearStageNum)
+        if (stageNo + 1 > ClearStageNum)
         {
-            ClearStageNum = stageNoNext + 1;
+            ClearStageNum = stageNo + 1;
 
             SysScene.AnalyticsSetUserPropertyCompleteStage(ClearStageNum);
         }
@@ -260,7 +259,7 @@ public class UserData : AppSerializable
 
     private void load(ByteStorage bs, bool isParamSet)
     {
-        PrevSaveTime = DateTime.FromBinary(bs.LoadLong()); ;
+        PrevSaveTime = DateTime.FromBinary(bs.LoadLong());
         SoundOnFlg = bs.LoadBool();
         FirstPlayFlg = bs.LoadBool();
         ClearStageNum = bs.LoadInt();
