@@ -100,13 +100,11 @@ namespace LocalExt
 		}
 		public static void startMoveAnimationX(this SimplePolygon sp, MonoBehaviour mono, AnimationNumber move, Action onFinish)
 		{
-			LocalXYFlag flag = LocalXYFlag.X;
-			sp.startMoveAnimation (mono, move, onFinish, flag);
+			sp.startMoveAnimation (mono, move, onFinish, LocalXYFlag.X);
 		}
 		public static void startMoveAnimationY(this SimplePolygon sp, MonoBehaviour mono, AnimationNumber move)
 		{
-			LocalXYFlag flag = LocalXYFlag.Y;
-			sp.startMoveAnimation (mono, move, null, flag);
+			sp.startMoveAnimation (mono, move, null, LocalXYFlag.Y);
 		}
 		public static void startMoveAnimation(this SimplePolygon sp, MonoBehaviour mono, AnimationNumber move, Action onFinish, LocalXYFlag xyFlag)
 		{
@@ -145,13 +143,11 @@ namespace LocalExt
 
 		public static void startScaleAnimationX(this SimplePolygon sp, MonoBehaviour mono, AnimationNumber scale)
 		{
-			LocalXYFlag flag = LocalXYFlag.X;
-			sp.startScaleAnimation (mono, scale, null, flag);
+			sp.startScaleAnimation (mono, scale, null, LocalXYFlag.X);
 		}
 		public static void startScaleAnimationY(this SimplePolygon sp, MonoBehaviour mono, AnimationNumber scale)
 		{
-			LocalXYFlag flag = LocalXYFlag.Y;
-			sp.startScaleAnimation (mono, scale, null, flag);
+			sp.startScaleAnimation (mono, scale, null, LocalXYFlag.Y);
 		}
 		public static void startScaleAnimation(this SimplePolygon sp, MonoBehaviour mono, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
@@ -162,10 +158,10 @@ namespace LocalExt
 		/// Scale is captured once, and z and the unanimated axis are rewritten with their start
 		/// values every frame.
 		/// </summary>
-		private static IEnumerator scaleProc(SimplePolygon sp, AnimationNumber pos, Action onFinish, LocalXYFlag xyFlag)
+		private static IEnumerator scaleProc(SimplePolygon sp, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
 			bool norun = true;
-			pos.AddOnFinish (() => {
+			scale.AddOnFinish (() => {
 				norun = false;
 				if (onFinish != null) {
 					onFinish ();
@@ -173,14 +169,14 @@ namespace LocalExt
 			});
 			Vector3 tmp = sp.transform.localScale;
 			while (true) {
-				pos.Frame ();
+				scale.Frame ();
 				if (xyFlag == LocalXYFlag.X) {
-					tmp.x = pos.Current;
+					tmp.x = scale.Current;
 				} else if (xyFlag == LocalXYFlag.Y) {
-					tmp.y = pos.Current;
+					tmp.y = scale.Current;
 				} else {
-					tmp.x = pos.Current;
-					tmp.y = pos.Current;
+					tmp.x = scale.Current;
+					tmp.y = scale.Current;
 				}
 				sp.transform.localScale = tmp;
 				if (!norun) {
@@ -234,13 +230,11 @@ namespace LocalExt
 		}
 		public static void startMoveAnimationX(this SpriteRenderer sp, MonoBehaviour mono, AnimationNumber move, Action onFinish)
 		{
-			LocalXYFlag flag = LocalXYFlag.X;
-			sp.startMoveAnimation (mono, move, onFinish, flag);
+			sp.startMoveAnimation (mono, move, onFinish, LocalXYFlag.X);
 		}
 		public static void startMoveAnimationY(this SpriteRenderer sp, MonoBehaviour mono, AnimationNumber move)
 		{
-			LocalXYFlag flag = LocalXYFlag.Y;
-			sp.startMoveAnimation (mono, move, null, flag);
+			sp.startMoveAnimation (mono, move, null, LocalXYFlag.Y);
 		}
 		public static void startMoveAnimation(this SpriteRenderer sp, MonoBehaviour mono, AnimationNumber move, Action onFinish, LocalXYFlag xyFlag)
 		{
@@ -279,13 +273,11 @@ namespace LocalExt
 
 		public static void startScaleAnimationX(this SpriteRenderer sp, MonoBehaviour mono, AnimationNumber scale)
 		{
-			LocalXYFlag flag = LocalXYFlag.X;
-			sp.startScaleAnimation (mono, scale, null, flag);
+			sp.startScaleAnimation (mono, scale, null, LocalXYFlag.X);
 		}
 		public static void startScaleAnimationY(this SpriteRenderer sp, MonoBehaviour mono, AnimationNumber scale)
 		{
-			LocalXYFlag flag = LocalXYFlag.Y;
-			sp.startScaleAnimation (mono, scale, null, flag);
+			sp.startScaleAnimation (mono, scale, null, LocalXYFlag.Y);
 		}
 		public static void startScaleAnimation(this SpriteRenderer sp, MonoBehaviour mono, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
@@ -296,10 +288,10 @@ namespace LocalExt
 		/// Scale is captured once at the start, so the unanimated axis and z keep their start
 		/// values.
 		/// </summary>
-		private static IEnumerator scaleProc(SpriteRenderer sp, AnimationNumber pos, Action onFinish, LocalXYFlag xyFlag)
+		private static IEnumerator scaleProc(SpriteRenderer sp, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
 			bool norun = true;
-			pos.AddOnFinish (() => {
+			scale.AddOnFinish (() => {
 				norun = false;
 				if (onFinish != null) {
 					onFinish ();
@@ -307,14 +299,14 @@ namespace LocalExt
 			});
 			Vector3 tmp = sp.transform.localScale;
 			while (true) {
-				pos.Frame ();
+				scale.Frame ();
 				if (xyFlag == LocalXYFlag.X) {
-					tmp.x = pos.Current;
+					tmp.x = scale.Current;
 				} else if (xyFlag == LocalXYFlag.Y) {
-					tmp.y = pos.Current;
+					tmp.y = scale.Current;
 				} else {
-					tmp.x = pos.Current;
-					tmp.y = pos.Current;
+					tmp.x = scale.Current;
+					tmp.y = scale.Current;
 				}
 				sp.transform.localScale = tmp;
 				if (!norun) {
@@ -343,18 +335,15 @@ namespace LocalExt
 		static Vector3 defaultPos;
 		public static void startMoveAnimationX(this GameObject gm, MonoBehaviour mono, float range, AnimationNumber move, Action onFinish)
 		{
-			LocalXYFlag flag = LocalXYFlag.X;
-			gm.startMoveAnimation (mono, range, move, onFinish, flag);
+			gm.startMoveAnimation (mono, range, move, onFinish, LocalXYFlag.X);
 		}
 		public static void startMoveAnimationY(this GameObject gm, MonoBehaviour mono, float range, AnimationNumber move, Action onFinish)
 		{
-			LocalXYFlag flag = LocalXYFlag.Y;
-			gm.startMoveAnimation (mono, range, move, onFinish, flag);
+			gm.startMoveAnimation (mono, range, move, onFinish, LocalXYFlag.Y);
 		}
 		public static void startMoveAnimationXY(this GameObject gm, MonoBehaviour mono, float rangeX, float rangeY, AnimationNumber moveX, AnimationNumber moveY, Action onFinish)
 		{
-			LocalXYFlag flag = LocalXYFlag.Both;
-			gm.startMoveAnimation (mono, rangeX, rangeY, moveX, moveY, onFinish, flag);
+			gm.startMoveAnimation (mono, rangeX, rangeY, moveX, moveY, onFinish, LocalXYFlag.Both);
 		}
 		public static void startMoveAnimation(this GameObject gm, MonoBehaviour mono, float range, AnimationNumber move, Action onFinish, LocalXYFlag xyFlag)
 		{
@@ -447,18 +436,15 @@ namespace LocalExt
 
 		public static void startScaleAnimationX(this GameObject go, MonoBehaviour mono, AnimationNumber scale)
 		{
-			LocalXYFlag flag = LocalXYFlag.X;
-			go.startScaleAnimation (mono, scale, null, flag);
+			go.startScaleAnimation (mono, scale, null, LocalXYFlag.X);
 		}
 		public static void startScaleAnimationY(this GameObject go, MonoBehaviour mono, AnimationNumber scale)
 		{
-			LocalXYFlag flag = LocalXYFlag.Y;
-			go.startScaleAnimation (mono, scale, null, flag);
+			go.startScaleAnimation (mono, scale, null, LocalXYFlag.Y);
 		}
 		public static void startScaleAnimation(this GameObject go, MonoBehaviour mono, AnimationNumber scale)
 		{
-			LocalXYFlag flag = LocalXYFlag.Both;
-			go.startScaleAnimation (mono, scale, null, flag);
+			go.startScaleAnimation (mono, scale, null, LocalXYFlag.Both);
 		}
 		public static void startScaleAnimation(this GameObject go, MonoBehaviour mono, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
@@ -468,10 +454,10 @@ namespace LocalExt
 		/// <summary>
 		/// Both sets x and y to the same value, and z is kept.
 		/// </summary>
-		private static IEnumerator scaleProc(GameObject go, AnimationNumber pos, Action onFinish, LocalXYFlag xyFlag)
+		private static IEnumerator scaleProc(GameObject go, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
 			bool norun = true;
-			pos.AddOnFinish (() => {
+			scale.AddOnFinish (() => {
 				norun = false;
 				if (onFinish != null) {
 					onFinish ();
@@ -479,14 +465,14 @@ namespace LocalExt
 			});
 			Vector3 tmp = go.transform.localScale;
 			while (true) {
-				pos.Frame ();
+				scale.Frame ();
 				if (xyFlag == LocalXYFlag.X) {
-					tmp.x = pos.Current;
+					tmp.x = scale.Current;
 				} else if (xyFlag == LocalXYFlag.Y) {
-					tmp.y = pos.Current;
+					tmp.y = scale.Current;
 				} else {
-					tmp.x = pos.Current;
-					tmp.y = pos.Current;
+					tmp.x = scale.Current;
+					tmp.y = scale.Current;
 				}
 				go.transform.localScale = tmp;
 				if (!norun) {
