@@ -17,13 +17,13 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator procStartCoroutine(AnimationNumber an)
 		{
-			bool norun = true;
+			bool running = true;
 			an.AddOnFinish (() => {
-				norun = false;
+				running = false;
 			});
 			while (true) {
 				an.Frame ();
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -45,14 +45,14 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator alphaFadingProc(SimplePolygon sp, AnimationNumber alpha, Action onFinish)
 		{
-			bool norun = true;
+			bool running = true;
 			alpha.AddOnFinish (() => {
-				norun = false;
+				running = false;
 			});
 			while (true) {
 				alpha.Frame ();
 				sp.SetAlpha (alpha.Current);
-				if (!norun) {
+				if (!running) {
 					if (onFinish != null) {
 						onFinish ();
 					}
@@ -75,9 +75,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator alphaFadingProc(SimplePolygon3 sp, AnimationNumber alpha, Action onFinish)
 		{
-			bool norun = true;
+			bool running = true;
 			alpha.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				if (onFinish != null) {
 					onFinish ();
 				}
@@ -85,7 +85,7 @@ namespace LocalExt
 			while (true) {
 				alpha.Frame ();
 				sp.SetAlpha (alpha.Current);
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -117,9 +117,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator moveProc(SimplePolygon sp, AnimationNumber pos, Action onFinish, LocalXYFlag xyFlag)
 		{
-			bool norun = true;
+			bool running = true;
 			pos.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				if (onFinish != null) {
 					onFinish ();
 				}
@@ -133,7 +133,7 @@ namespace LocalExt
 					tmp.y = pos.Current;
 				}
 				sp.transform.localPosition = tmp;
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -160,9 +160,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator scaleProc(SimplePolygon sp, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
-			bool norun = true;
+			bool running = true;
 			scale.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				if (onFinish != null) {
 					onFinish ();
 				}
@@ -179,7 +179,7 @@ namespace LocalExt
 					tmp.y = scale.Current;
 				}
 				sp.transform.localScale = tmp;
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -203,9 +203,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator alphaFadingProc(SpriteRenderer sp, AnimationNumber alpha, Action onFinish)
 		{
-			bool norun = true;
+			bool running = true;
 			alpha.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				if (onFinish != null) {
 					onFinish ();
 				}
@@ -215,7 +215,7 @@ namespace LocalExt
 				Color c = sp.color;
 				c.a = alpha.Current;
 				sp.color = c;
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -247,9 +247,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator moveProc(SpriteRenderer sp, AnimationNumber pos, Action onFinish, LocalXYFlag xyFlag)
 		{
-			bool norun = true;
+			bool running = true;
 			pos.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				if (onFinish != null) {
 					onFinish ();
 				}
@@ -263,7 +263,7 @@ namespace LocalExt
 					tmp.y = pos.Current;
 				}
 				sp.transform.localPosition = tmp;
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -290,9 +290,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator scaleProc(SpriteRenderer sp, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
-			bool norun = true;
+			bool running = true;
 			scale.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				if (onFinish != null) {
 					onFinish ();
 				}
@@ -309,7 +309,7 @@ namespace LocalExt
 					tmp.y = scale.Current;
 				}
 				sp.transform.localScale = tmp;
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -362,9 +362,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator moveProc(GameObject gm, float range, AnimationNumber pos, Action onFinish, LocalXYFlag xyFlag)
 		{
-			bool norun = true;
+			bool running = true;
 			pos.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				Vector3 newPos = defaultPos;
 				if (xyFlag == LocalXYFlag.X) {
 					newPos.x += range;
@@ -388,10 +388,10 @@ namespace LocalExt
 				} else {
 					tmp.y = pos.Current;	// LocalXYFlag.Y & LocalXYFlag.Both
 				}
-				if (gm != null && norun) {
+				if (gm != null && running) {
 					gm.transform.localPosition = tmp;
 				}
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -404,9 +404,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator moveProc(GameObject gm, float rangeX, float rangeY, AnimationNumber posX, AnimationNumber posY, Action onFinish, LocalXYFlag xyFlag)
 		{
-			bool norun = true;
+			bool running = true;
 			posX.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				Vector3 newPos = defaultPos;
 				newPos.x += rangeX;
 				newPos.y += rangeY;
@@ -424,10 +424,10 @@ namespace LocalExt
 				posY.Frame ();
 				tmp.x = posX.Current;
 				tmp.y = posY.Current;
-				if (gm != null && norun) {
+				if (gm != null && running) {
 					gm.transform.localPosition = tmp;
 				}
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
@@ -456,9 +456,9 @@ namespace LocalExt
 		/// </summary>
 		private static IEnumerator scaleProc(GameObject go, AnimationNumber scale, Action onFinish, LocalXYFlag xyFlag)
 		{
-			bool norun = true;
+			bool running = true;
 			scale.AddOnFinish (() => {
-				norun = false;
+				running = false;
 				if (onFinish != null) {
 					onFinish ();
 				}
@@ -475,7 +475,7 @@ namespace LocalExt
 					tmp.y = scale.Current;
 				}
 				go.transform.localScale = tmp;
-				if (!norun) {
+				if (!running) {
 					yield break;
 				}
 				yield return null;
